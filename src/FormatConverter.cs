@@ -88,7 +88,7 @@ namespace SequenceFileExplorer
 				{
 					try
 					{
-						SequenceFile seqSeqFile = Program.Engine.GetFileInformation(changeInfo.FilePath);
+						FileInformation seqSeqFile = Program.Engine.GetFileInformation(changeInfo.FilePath);
 						FileWritingFormats seqFileFormat = seqSeqFile.FileWritingFormat;
 						FileWritingFormats conversionFormat = ConvertFormatStringToFormat(changeInfo.Format);
 						if (seqFileFormat == FileWritingFormats.FileWritingFormat_Ini ||

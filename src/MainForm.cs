@@ -135,7 +135,7 @@ namespace SequenceFileExplorer
 			
 			// Set shortcut keys.
 			this.mRefreshToolStripMenuItem.ShortcutKeys	= Keys.F5;
-			this.mHelpToolStripMenuItem.ShortcutKeys	= Keys.F5;
+			this.mAboutToolStripMenuItem.ShortcutKeys	= Keys.F1;
 
 			this.mExitToolStripMenuItem.Click += new System.EventHandler(this.mExitToolStripMenuItem_Click);
 

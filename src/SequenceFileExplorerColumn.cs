@@ -396,11 +396,11 @@ namespace SequenceFileExplorer
             if (sfeFileData != null)
             {
                 FileWritingFormats format = MainForm.GetFileWritingFormat(sfeFileData);
-                if (format == FileWritingFormats.FWF_BINARY)
+                if (format == FileWritingFormats.FileWritingFormat_Binary)
                     return Program.RString("BINARY");
-                else if (format == FileWritingFormats.FWF_TEXT_XML)
+                else if (format == FileWritingFormats.FileWritingFormat_Xml)
                     return Program.RString("XML");
-                else if (format == FileWritingFormats.FWF_TEXT_INI)
+                else if (format == FileWritingFormats.FileWritingFormat_Ini)
                     return Program.RString("INI");
             }
 
@@ -452,11 +452,11 @@ namespace SequenceFileExplorer
         {
             // Unknown formats map to index 0, the same as binary.
             FileWritingFormats format = MainForm.GetFileWritingFormat(data as SequenceFileExplorerFileData);
-            if (format == FileWritingFormats.FWF_BINARY)
+            if (format == FileWritingFormats.FileWritingFormat_Binary)
                 return 0;
-            else if (format == FileWritingFormats.FWF_TEXT_XML)
+            else if (format == FileWritingFormats.FileWritingFormat_Xml)
                 return 1;
-            else if (format == FileWritingFormats.FWF_TEXT_INI)
+            else if (format == FileWritingFormats.FileWritingFormat_Ini)
                 return 2;
 
             return 0;
@@ -491,10 +491,10 @@ namespace SequenceFileExplorer
 
                 // Going from INI or XML to binary only triggers a warning; the change is still
                 // recorded afterwards.
-                if (initialFormatEnum == FileWritingFormats.FWF_TEXT_INI ||
-                    initialFormatEnum == FileWritingFormats.FWF_TEXT_XML)
+                if (initialFormatEnum == FileWritingFormats.FileWritingFormat_Ini ||
+                    initialFormatEnum == FileWritingFormats.FileWritingFormat_Xml)
                 {
-                    if (protectionFormatEnum == FileWritingFormats.FWF_BINARY)
+                    if (protectionFormatEnum == FileWritingFormats.FileWritingFormat_Binary)
                     {
                         MessageBox.Show(Program.RString("TEXT_TO_BINARY_CAUTION"),
                             MiscUtil.RString(Program.Engine, "SEQ_FILE_CONVERTER", "SEQUENCE_FILE_CONVERTER"),
