@@ -207,8 +207,8 @@ namespace SequenceFileExplorer
 			}
 
 			// excludedNum keeps the read-only count from before the dialog; the list is then
-			// cleared and refilled with failures during the loop, but the summary below reports
-			// only the earlier count.
+			// cleared and refilled with failures during the loop, and the summary below reports
+			// both together.
 			int changeNum = 0;
 			int excludedNum = excludedFiles.Count;
 			excludedFiles.Clear();
@@ -335,7 +335,7 @@ namespace SequenceFileExplorer
 				{
 					string giveInfo = Program.RString("UPDATE_COMPLETE");
 					giveInfo = giveInfo + "\n" + Program.RString("NUMBER_MODIFIED") + " " + changeNum.ToString();
-					giveInfo = giveInfo + "\n" + Program.RString("NUMBER_EXCLUDED") + " " + excludedNum.ToString();
+					giveInfo = giveInfo + "\n" + Program.RString("NUMBER_EXCLUDED") + " " + (excludedNum + excludedFiles.Count).ToString();
 					MessageBox.Show(giveInfo, Program.RString("TITLE"));
 				}
 			}

@@ -717,10 +717,14 @@ namespace DragonNet
 				}
 			}
 
+			/// Takes every highlight off; raises SelectedRowChanged when there was one.
 			public void Clear()
 			{
+				bool hadSelection = mItems.Count > 0;
 				mItems.Clear();
 				mPanel.Redraw();
+				if (hadSelection)
+					mPanel.OnSelectedRowChanged(new SelectionChangedEventArgs(SelectionChangeContext.CellFocus, -1));
 			}
 
 			/// Highlights a row or takes its highlight off; notify raises SelectedRowChanged.
@@ -952,7 +956,7 @@ namespace DragonNet
 						x += 18;
 					}
 				}
-				Color color = !msg.enabled ? SystemColors.GrayText : selected ? SystemColors.HighlightText : msg.color.IsEmpty ? ForeColor : msg.color;
+				Color color = !msg.enabled ? SystemColors.GrayText : !msg.color.IsEmpty ? msg.color : selected ? SystemColors.HighlightText : ForeColor;
 				Rectangle text = new Rectangle(x, top, Math.Max(0, left + width - x - 2), RowHeight);
 				TextRenderer.DrawText(g, msg.text, FontFor(msg.style), text, color, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
 				if (data == mFocusData && column == mFocusColumn && Focused)

@@ -279,7 +279,7 @@ namespace NationalInstruments.TestStand.Interop.API
 		/// The engine directory: setting SFE_ENGINE_DIR, else the program's directory.
 		public string TestStandDirectory
 		{
-			get { return Setting("SFE_ENGINE_DIR", AppDomain.CurrentDomain.BaseDirectory); }
+			get { return Setting("SFE_ENGINE_DIR", AppDomain.CurrentDomain.BaseDirectory.TrimEnd(System.IO.Path.DirectorySeparatorChar)); }
 		}
 
 		public void AcquireLicense(ApplicationLicenses license, int flags)
@@ -438,42 +438,81 @@ namespace NationalInstruments.TestStand.Interop.API
 		}
 
 		/// <summary>
-		/// A folder chooser with the ForceDirectory option, else a file chooser, starting at the
-		/// initial folder. The chosen path comes back in the first array; false on Cancel.
+		/// The folder chooser, starting at the initial folder (the stand-in chooses folders only,
+		/// as with the ForceDirectory option). The chosen path comes back in the first array;
+		/// false on Cancel.
 		/// </summary>
 		public bool DisplayFileDialog(string title, string filter, string initialDirectory, out string[] selectedPaths, out string[] selectedFileNames, int options, string fileName, int action, string defaultExtension, object parentWindow, ref object reserved1, ref object reserved2)
 		{
 			selectedPaths = new string[0];
 			selectedFileNames = new string[0];
-			string chosen = null;
-			if ((options & FileDialogOptions.FileDialogOption_ForceDirectory) != 0)
-			{
-				using (FolderBrowserDialog dialog = new FolderBrowserDialog())
-				{
-					dialog.Description = title;
-					dialog.SelectedPath = initialDirectory;
-					if (dialog.ShowDialog() == DialogResult.OK)
-						chosen = dialog.SelectedPath;
-				}
-			}
-			else
-			{
-				using (OpenFileDialog dialog = new OpenFileDialog())
-				{
-					dialog.Title = title;
-					dialog.InitialDirectory = initialDirectory;
-					dialog.FileName = fileName;
-					if (filter.Length > 0)
-						dialog.Filter = filter;
-					if (dialog.ShowDialog() == DialogResult.OK)
-						chosen = dialog.FileName;
-				}
-			}
+			string chosen = ChooseFolder(title, initialDirectory);
 			if (string.IsNullOrEmpty(chosen))
 				return false;
 			selectedPaths = new string[] { chosen };
 			selectedFileNames = new string[] { System.IO.Path.GetFileName(chosen) };
 			return true;
+		}
+
+		/// <summary>
+		/// A folder chooser: the path of the folder and its subfolders; a double-click (or Enter
+		/// in the path box) opens a folder, ".." its parent. Returns the folder, null on Cancel.
+		/// </summary>
+		private static string ChooseFolder(string title, string initialDirectory)
+		{
+			using (Form dialog = new Form())
+			{
+				TextBox pathBox = new TextBox();
+				ListBox folders = new ListBox();
+				Button okButton = new Button();
+				Button cancelButton = new Button();
+				dialog.Text = title.Length > 0 ? title : "Browse for Folder";
+				dialog.StartPosition = FormStartPosition.CenterParent;
+				dialog.ClientSize = new System.Drawing.Size(400, 320);
+				dialog.MinimizeBox = dialog.MaximizeBox = dialog.ShowInTaskbar = false;
+				pathBox.SetBounds(10, 10, 380, 20);
+				folders.SetBounds(10, 36, 380, 240);
+				okButton.SetBounds(234, 286, 75, 23);
+				okButton.Text = "OK";
+				okButton.DialogResult = DialogResult.OK;
+				cancelButton.SetBounds(315, 286, 75, 23);
+				cancelButton.Text = "Cancel";
+				cancelButton.DialogResult = DialogResult.Cancel;
+				dialog.Controls.AddRange(new Control[] { pathBox, folders, okButton, cancelButton });
+				dialog.CancelButton = cancelButton;
+				Action<string> open = delegate(string folder)
+				{
+					pathBox.Text = System.IO.Path.GetFullPath(folder);
+					folders.Items.Clear();
+					if (Directory.GetParent(pathBox.Text) != null)
+						folders.Items.Add("..");
+					try
+					{
+						foreach (string subfolder in Directory.GetDirectories(pathBox.Text))
+							folders.Items.Add(System.IO.Path.GetFileName(subfolder));
+					}
+					catch (UnauthorizedAccessException)
+					{
+					}
+				};
+				folders.DoubleClick += delegate
+				{
+					if (folders.SelectedItem != null)
+						open(System.IO.Path.Combine(pathBox.Text, (string)folders.SelectedItem));
+				};
+				pathBox.KeyDown += delegate(object sender, KeyEventArgs e)
+				{
+					if (e.KeyCode == Keys.Return && Directory.Exists(pathBox.Text))
+					{
+						open(pathBox.Text);
+						e.SuppressKeyPress = true;
+					}
+				};
+				open(Directory.Exists(initialDirectory) ? initialDirectory : Environment.CurrentDirectory);
+				if (dialog.ShowDialog() != DialogResult.OK || !Directory.Exists(pathBox.Text))
+					return null;
+				return System.IO.Path.GetFullPath(pathBox.Text);
+			}
 		}
 	}
 
