@@ -19,5 +19,45 @@ namespace SequenceFileExplorer.Tests
 				Assert.Equal("Revision", dialog.VersionComboBox.Text);
 			}
 		}
+	
+		[Fact]
+		public void ChoicesMapBackToConversionOptions()
+		{
+			using (new BehindLicence())
+			{
+				ConverterOptionsDialog dialog = new ConverterOptionsDialog();
+				ConversionOptions options = FormatConverter.ConversionOptions;
+				TypeVersionAutoIncrement[] fields = { TypeVersionAutoIncrement.VersionAutoIncrement_Major, TypeVersionAutoIncrement.VersionAutoIncrement_Minor, TypeVersionAutoIncrement.VersionAutoIncrement_Revision, TypeVersionAutoIncrement.VersionAutoIncrement_Build };
+				dialog.IncrementOptionsComboBox.SelectedIndex = 0;
+				for (int i = 0; i < fields.Length; i++)
+				{
+					dialog.VersionComboBox.SelectedIndex = i;
+					options.UpdateFromOptionsDialog(dialog);
+					Assert.Equal(1, options.ModifiedTypesOptions);
+					Assert.Equal(fields[i], options.VersionToAutoIncrement);
+				}
+				Assert.True(dialog.VersionComboBox.Enabled);
+
+				dialog.IncrementOptionsComboBox.SelectedIndex = 1;
+				options.UpdateFromOptionsDialog(dialog);
+				Assert.Equal(2, options.ModifiedTypesOptions);
+				Assert.Equal(TypeVersionAutoIncrement.VersionAutoIncrement_None, options.VersionToAutoIncrement);
+				Assert.False(dialog.VersionComboBox.Enabled);
+				dialog.IncrementOptionsComboBox.SelectedIndex = 2;
+				options.UpdateFromOptionsDialog(dialog);
+				Assert.Equal(4, options.ModifiedTypesOptions);
+
+				TypeConflictHandlerTypes[] handlers = { TypeConflictHandlerTypes.ConflictHandler_Prompt, TypeConflictHandlerTypes.ConflictHandler_Replace, TypeConflictHandlerTypes.ConflictHandler_Error };
+				for (int i = 0; i < handlers.Length; i++)
+				{
+					dialog.ResolutionComboBox.SelectedIndex = i;
+					options.UpdateFromOptionsDialog(dialog);
+					Assert.Equal(handlers[i], options.ConflictHandler);
+				}
+
+				// Reopened, the dialog shows "no increment" again.
+				Assert.Equal(2, new ConverterOptionsDialog().IncrementOptionsComboBox.SelectedIndex);
+			}
+		}
 	}
 }
