@@ -1,8 +1,10 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DragonNet;
+using NationalInstruments.TestStand.Interop.API;
 using Xunit;
 
 namespace SequenceFileExplorer.Tests
@@ -40,6 +42,19 @@ namespace SequenceFileExplorer.Tests
 
 					Assert.Equal(new[] { "a.seq", "b.seq" }, window.SelectedNames());
 					Assert.Equal("2 sequence files selected", window.Control<ToolStripStatusLabel>("mNumSelectedLabel").Text);
+				}
+
+				// With an environment set before the engine starts, its name shows.
+				new EngineInitializationSettingsClass().SetEnvironmentPath(Path.Combine(folder.Folder, "station.tsenv"));
+				try
+				{
+					typeof(Program).GetField("sEngine", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new EngineClass());
+					using (Window window = new Window())
+						Assert.Equal("Environment: station.tsenv", window.Control<ToolStripStatusLabel>("mEnvironmentLabel").Text);
+				}
+				finally
+				{
+					new EngineInitializationSettingsClass().SetEnvironmentPath("");
 				}
 			}
 		}
