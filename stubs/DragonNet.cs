@@ -656,6 +656,8 @@ namespace DragonNet
 			Controls.Remove(window);
 			if (IsHandleCreated)
 				BeginInvoke((MethodInvoker)window.Dispose);
+			else
+				window.Dispose();
 			Focus();
 			Redraw();
 		}

@@ -173,5 +173,31 @@ namespace SequenceFileExplorer.Tests
 				}
 			}
 		}
+	
+		[Fact]
+		public void WithPromptsALockedFileIsUnlockedThroughTheEngineDialog()
+		{
+			using (BehindLicence folder = new BehindLicence())
+			{
+				string path = folder.Seq("a.seq");
+				Apply(Program.BuildFileChangeList("", "view", "pw", false, path));
+				Assert.True(LoadsLocked(path));
+				FormatConverter.CachedPasswords.Clear();
+				FormatConverter.DisplayPrompts = true;
+				BehindLicence.WhenModal(confirmation =>
+				{
+					BehindLicence.WhenModal(unlock =>
+					{
+						BehindLicence.WhenModal(summary => summary.Close());
+						BehindLicence.AllControls(unlock).OfType<TextBox>().Single().Text = "pw";
+						((Button)unlock.AcceptButton).PerformClick();
+					});
+					confirmation.DialogResult = DialogResult.OK;
+				});
+				Assert.True(FormatConverter.ApplyChangeList(Program.BuildFileChangeList("", "disable", "", false, path)));
+				Assert.False(LoadsLocked(path));
+				Assert.Contains("pw", FormatConverter.CachedPasswords);
+			}
+		}
 	}
 }
