@@ -523,7 +523,8 @@ namespace DragonNet
 		private Data mAnchor;
 		private int mUpdateDepth;
 		private int mTopRow;
-		private bool mGlyphClicked;
+		private bool mSuppressDoubleClick;
+		private int mLastClickedRow = -1;
 		private InputWindow mInputWindow;
 		private VScrollBar mScrollBar = new VScrollBar();
 		private Dictionary<FontStyle, Font> mFonts = new Dictionary<FontStyle, Font>();
@@ -1023,11 +1024,13 @@ namespace DragonNet
 		{
 			base.OnMouseDown(e);
 			Focus();
-			mGlyphClicked = false;
-			if (e.Y < HeaderHeight)
-				return;
 			int row = RowAt(e.Y);
 			int column = ColumnAt(e.X);
+			// A second click only makes a double-click on the row the first one hit.
+			mSuppressDoubleClick = e.Clicks > 1 && row != mLastClickedRow;
+			mLastClickedRow = row;
+			if (e.Y < HeaderHeight)
+				return;
 			if (row < 0)
 			{
 				if (e.Button == MouseButtons.Right && mRoot != null)
@@ -1041,7 +1044,7 @@ namespace DragonNet
 			int glyphLeft = data.Depth * IndentWidth;
 			if (e.Button == MouseButtons.Left && column == 0 && !data.IsLeaf() && e.X >= glyphLeft && e.X < glyphLeft + GlyphWidth + 2)
 			{
-				mGlyphClicked = true;
+				mSuppressDoubleClick = true;
 				if (e.Clicks == 1)
 					ToggleExpanded(data);
 				return;
@@ -1066,7 +1069,7 @@ namespace DragonNet
 
 		protected override void OnDoubleClick(EventArgs e)
 		{
-			if (!mGlyphClicked)
+			if (!mSuppressDoubleClick)
 				base.OnDoubleClick(e);
 		}
 
