@@ -282,6 +282,9 @@ namespace DragonNet
 	//==========================================================================================
 	public class InputWindowSink
 	{
+		/// The sinks are stateless, so every input window type hands out this one.
+		internal static readonly InputWindowSink Shared = new InputWindowSink();
+
 		public void Message(ref TIWMsg msg)
 		{
 			Fill(ref msg, false);
@@ -312,14 +315,12 @@ namespace DragonNet
 
 	public static class LabelButtonInputWindow
 	{
-		private static InputWindowSink sSink = new InputWindowSink();
-		public static InputWindowSink GetSink() { return sSink; }
+		public static InputWindowSink GetSink() { return InputWindowSink.Shared; }
 	}
 
 	public static class CheckBoxInputWindow
 	{
-		private static InputWindowSink sSink = new InputWindowSink();
-		public static InputWindowSink GetSink() { return sSink; }
+		public static InputWindowSink GetSink() { return InputWindowSink.Shared; }
 	}
 
 	//==========================================================================================
@@ -382,10 +383,9 @@ namespace DragonNet
 
 	public class TextInputWindow : InputWindow
 	{
-		private static InputWindowSink sSink = new InputWindowSink();
 		private TextBox mTextBox;
 
-		public static InputWindowSink GetSink() { return sSink; }
+		public static InputWindowSink GetSink() { return InputWindowSink.Shared; }
 
 		public TextInputWindow(TIWCreate create, TIWEditorArgs args)
 			: this(create, args, null)
@@ -463,12 +463,11 @@ namespace DragonNet
 
 	public class DropDownComboBoxInputWindow : InputWindow
 	{
-		private static InputWindowSink sSink = new InputWindowSink();
 		private ComboBox mComboBox = new ComboBox();
 		private ValuePair[] mItems;
 		private int mInitialIndex = -1;
 
-		public static InputWindowSink GetSink() { return sSink; }
+		public static InputWindowSink GetSink() { return InputWindowSink.Shared; }
 
 		public DropDownComboBoxInputWindow(TIWCreate create, TIWDropListArgs args)
 			: base(create)
