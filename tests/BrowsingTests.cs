@@ -120,7 +120,12 @@ namespace SequenceFileExplorer.Tests
 					window.ContextMenuOn("x.seq");
 					Assert.Equal("INI", window.Cell("x.seq", 2).text);
 					folder.Write(Path.Combine("sub", "x.seq"), "<SequenceFile FormatVersion=\"25.0.0\" Protection=\"Disabled\" ChangeCount=\"0\" />");
-					window.Control<ToolStripMenuItem>("mRefreshToolStripMenuItem").PerformClick();
+					// F5 refreshes, and no other menu item claims it.
+					ToolStripMenuItem[] menus = window.Control<MenuStrip>("mMenuStrip").Items.OfType<ToolStripMenuItem>().ToArray();
+					Assert.Equal(new[] { "mRefreshToolStripMenuItem" }, menus.Concat(menus.SelectMany(menu => menu.DropDownItems.OfType<ToolStripMenuItem>()))
+						.Where(item => item.ShortcutKeys == Keys.F5).Select(item => item.Name));
+					Message key = Message.Create(window.Form.Handle, 0x100, (System.IntPtr)Keys.F5, System.IntPtr.Zero);
+					Assert.True((bool)BehindLicence.Call(window.Form, "ProcessCmdKey", key, Keys.F5));
 					Assert.NotSame(oldRoot, window.Form.Root);
 					Assert.True(window.Data("sub").IsExpanded());
 					Assert.Equal("XML", window.Cell("x.seq", 2).text);

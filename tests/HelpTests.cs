@@ -4,7 +4,7 @@ using Xunit;
 
 namespace SequenceFileExplorer.Tests
 {
-	// J5: the help window's button asks the help viewer for topic 9700 of the engine's TSRef.chm.
+	// J5: the help window's button, and F1 in the main window, ask the help viewer for topic 9700 of the engine's TSRef.chm.
 	public class HelpTests
 	{
 		[Fact]
@@ -26,6 +26,20 @@ namespace SequenceFileExplorer.Tests
 				Assert.Equal("Sequence File Explorer Help", help.Text);
 				Assert.Contains("Help file: " + folder.Folder + "\\Doc\\Help\\TSRef.chm", text);
 				Assert.Contains("Topic: 9700", text);
+			}
+		}
+
+		[Fact]
+		public void F1InTheWindowOpensTheSameTopic()
+		{
+			using (BehindLicence folder = new BehindLicence())
+			using (Window window = new Window())
+			{
+				Message key = Message.Create(window.Form.Handle, 0x100, (System.IntPtr)Keys.F1, System.IntPtr.Zero);
+				Assert.True((bool)BehindLicence.Call(window.Form, "ProcessCmdKey", key, Keys.F1));
+				Form viewer = Application.OpenForms.Cast<Form>().Last();
+				Assert.Contains("Topic: 9700", BehindLicence.TextOf(viewer));
+				viewer.Close();
 			}
 		}
 	}
