@@ -87,6 +87,7 @@ namespace SequenceFileExplorer
             
             if (dlg.ShowDialog() == DialogResult.OK)
 	        	FormatConverter.ConversionOptions.UpdateFromOptionsDialog(dlg);
+            dlg.Dispose();
 		}
 		
 		public void SetNumberModified(int numberModified)

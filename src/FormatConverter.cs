@@ -149,7 +149,8 @@ namespace SequenceFileExplorer
 
             dlg.WarningTextBox.Text = warningText;
 
-            return (dlg.ShowDialog() == DialogResult.OK);
+            using (dlg)
+                return (dlg.ShowDialog() == DialogResult.OK);
 		}
 
 		public static bool DisplayChangeListConfirmation(List<ChangeListInfo> changeList, List<ChangeListInfo> excludedFiles)
@@ -194,7 +195,7 @@ namespace SequenceFileExplorer
 			for (int i = changeList.Count - 1; i >= 0; i--)
 			{
 				ChangeListInfo changeInfo = changeList[i];
-				if ((File.GetAttributes(changeInfo.FilePath) & FileAttributes.ReadOnly) != 0)
+				if (File.Exists(changeInfo.FilePath) && (File.GetAttributes(changeInfo.FilePath) & FileAttributes.ReadOnly) != 0)
 				{
 					changeList.Remove(changeInfo);
 					excludedFiles.Add(changeInfo);

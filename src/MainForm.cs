@@ -285,7 +285,9 @@ namespace SequenceFileExplorer
 			pof.Path = tempFilePath;
 			pof.WriteFile( WriteFileFormat.WriteFileFormat_BinaryStandard );
 
-			return Program.Engine.GetFileInformation( tempFilePath ).GetFileFormatVersion( ); 
+			string version = Program.Engine.GetFileInformation( tempFilePath ).GetFileFormatVersion( );
+			File.Delete( tempFilePath );
+			return version;
 		}
 
 		private void mRefreshToolStripMenuItem_Click(object sender, System.EventArgs e)

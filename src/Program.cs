@@ -264,7 +264,7 @@ namespace SequenceFileExplorer
                         }
                     }
                     // if the path exists as dir but with a trailing character
-                    else if (Directory.Exists(realarg.Substring(0, realarg.Length - 1)))
+                    else if (realarg.Length > 0 && Directory.Exists(realarg.Substring(0, realarg.Length - 1)))
                     {
                         // if the directorypath already declared...
                         // if the filepath already declared, also invalid (but no errors if quiet already defined)

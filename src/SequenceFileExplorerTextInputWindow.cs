@@ -16,9 +16,9 @@ namespace SequenceFileExplorer
         public SequenceFileExplorerTextInputWindow(DragonNet.TIWCreate create, DragonNet.TIWEditorArgs args)
             : base(create, args)
         {
-            // This assigns the context menu again once construction finishes. The field stays null
-            // if the base class never created the text box.
-            if (mTextBox != null)
+            // This assigns the context menu only where CreateElement has not already done so. The
+            // field stays null if the base class never created the text box.
+            if (mTextBox != null && mTextBox.TSContextMenu == null)
                 mTextBox.TSContextMenu = new NationalInstruments.TestStand.TSUtils.TSContextMenu(mTextBox, Program.Engine, true);
         }
 
@@ -61,8 +61,9 @@ namespace SequenceFileExplorer
             : base(create, args, elements)
         {
             
-            // Null when the base class did not create a text box element.
-            if (mTextBox != null)
+            // Null when the base class did not create a text box element; a context menu that
+            // CreateElement attached is kept.
+            if (mTextBox != null && mTextBox.TSContextMenu == null)
                 mTextBox.TSContextMenu = new NationalInstruments.TestStand.TSUtils.TSContextMenu(mTextBox, Program.Engine, true);
         }
 
