@@ -124,8 +124,7 @@ namespace SequenceFileExplorer.Tests
 					ToolStripMenuItem[] menus = window.Control<MenuStrip>("mMenuStrip").Items.OfType<ToolStripMenuItem>().ToArray();
 					Assert.Equal(new[] { "mRefreshToolStripMenuItem" }, menus.Concat(menus.SelectMany(menu => menu.DropDownItems.OfType<ToolStripMenuItem>()))
 						.Where(item => item.ShortcutKeys == Keys.F5).Select(item => item.Name));
-					Message key = Message.Create(window.Form.Handle, 0x100, (System.IntPtr)Keys.F5, System.IntPtr.Zero);
-					Assert.True((bool)BehindLicence.Call(window.Form, "ProcessCmdKey", key, Keys.F5));
+					Assert.True(window.PressShortcut(Keys.F5));
 					Assert.NotSame(oldRoot, window.Form.Root);
 					Assert.True(window.Data("sub").IsExpanded());
 					Assert.Equal("XML", window.Cell("x.seq", 2).text);

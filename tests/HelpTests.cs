@@ -35,8 +35,7 @@ namespace SequenceFileExplorer.Tests
 			using (BehindLicence folder = new BehindLicence())
 			using (Window window = new Window())
 			{
-				Message key = Message.Create(window.Form.Handle, 0x100, (System.IntPtr)Keys.F1, System.IntPtr.Zero);
-				Assert.True((bool)BehindLicence.Call(window.Form, "ProcessCmdKey", key, Keys.F1));
+				Assert.True(window.PressShortcut(Keys.F1));
 				Form viewer = Application.OpenForms.Cast<Form>().Last();
 				Assert.Contains("Topic: 9700", BehindLicence.TextOf(viewer));
 				viewer.Close();

@@ -86,5 +86,12 @@ namespace SequenceFileExplorer.Tests
 		{
 			BehindLicence.Call(Panel, "OnKeyDown", new KeyEventArgs(key));
 		}
+
+		/// Presses a shortcut key on the window; true when a menu item took it.
+		public bool PressShortcut(Keys key)
+		{
+			Message message = Message.Create(Form.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+			return (bool)BehindLicence.Call(Form, "ProcessCmdKey", message, key);
+		}
 	}
 }
