@@ -83,7 +83,7 @@ namespace SequenceFileExplorer
             Application.SetCompatibleTextRenderingDefault(false);
 
             // args is passed by ref, so the environment argument can be taken out here. That is
-            // why an emptied array still opens the window at line 124. This runs before the engine
+            // why an emptied array still opens the window below. This runs before the engine
             // is created, so the path is already set when the engine starts.
             string tsenvpath = Utility.TSHelper.ParseEnvironmentPathFromArgs(ref args, false /* doesn't throw exception */, null);
             if (tsenvpath != null && tsenvpath.Length > 0)
@@ -102,7 +102,7 @@ namespace SequenceFileExplorer
             }
             catch (COMException ex)
             {
-                MessageBox.Show(ex.Message, SequenceFileExplorer.Program.RString("TITLE"));
+                MessageBox.Show(ex.Message, RString("TITLE"));
                 WindowsFunction.TerminateProcess(Process.GetCurrentProcess().Handle, 0);
             }
 
@@ -156,25 +156,24 @@ namespace SequenceFileExplorer
 
                 foreach (string arg in args)
                 {
-                    string realarg = new string(arg.ToCharArray());
                     // A leading dash marks an option; anything else must resolve to an existing
                     // directory or file.
-                    if (realarg.StartsWith("-", StringComparison.Ordinal))
+                    if (arg.StartsWith("-", StringComparison.Ordinal))
                     {
-                        if (realarg.Length > 1)
+                        if (arg.Length > 1)
                         {
                             // If arg is -recursive but there's already a file path, error
-                            if (String.Equals(realarg, "-recursive", StringComparison.OrdinalIgnoreCase))
+                            if (String.Equals(arg, "-recursive", StringComparison.OrdinalIgnoreCase))
                             {
                                 // -recursive is rejected if repeated or if it follows a file path.
-                                // A file path after -recursive is rejected at line 250, so the
+                                // A file path after -recursive is rejected where the path is read, so the
                                 // order of the two does not matter.
                                 if (recursive || filepath != string.Empty)
                                     invalidarg = true;
                                 else
                                     recursive = true;
                             }
-                            else if (String.Equals(realarg, "-quiet", StringComparison.OrdinalIgnoreCase))
+                            else if (String.Equals(arg, "-quiet", StringComparison.OrdinalIgnoreCase))
                             {
                                 // A repeated -quiet is invalid. Turning prompts off also
                                 // suppresses the "no files" messages shown after the scan.
@@ -183,56 +182,56 @@ namespace SequenceFileExplorer
                                 else
                                     FormatConverter.DisplayPrompts = false;
                             }
-                            else if (String.Equals(realarg, "-help", StringComparison.OrdinalIgnoreCase))
+                            else if (String.Equals(arg, "-help", StringComparison.OrdinalIgnoreCase))
                             {
                                 // -help may repeat, and it is checked before invalidarg, so help
                                 // shows even when other arguments are bad.
                                 help = true;
                             }
-                            else if (String.Equals(realarg, "-updateversion", StringComparison.OrdinalIgnoreCase))
+                            else if (String.Equals(arg, "-updateversion", StringComparison.OrdinalIgnoreCase))
                             {
                                 updateversion = true;
                             }
-                            else if (realarg.StartsWith("-format:", StringComparison.OrdinalIgnoreCase))
+                            else if (arg.StartsWith("-format:", StringComparison.OrdinalIgnoreCase))
                             {
                                 // if there's already a format, throw an error
                                 if (format != string.Empty)
                                     invalidarg = true;
                                 else
-                                    format = realarg.ToLowerInvariant().Substring("-format:".Length);
+                                    format = arg.ToLowerInvariant().Substring("-format:".Length);
 
                                 // format cannot be empty
                                 if (format == string.Empty)
                                     invalidarg = true;
                             }
-                            else if (realarg.StartsWith("-unlock:", StringComparison.OrdinalIgnoreCase))
+                            else if (arg.StartsWith("-unlock:", StringComparison.OrdinalIgnoreCase))
                             {
                                 // The list is comma separated, and every piece goes into the
                                 // password cache. Repeated -unlock options add up. For example,
                                 // "-unlock:a,b" adds "a" and "b".
-                                string[] unlockPasswords = realarg.Substring("-unlock:".Length).Split( new Char[] { ',' } );
+                                string[] unlockPasswords = arg.Substring("-unlock:".Length).Split( new Char[] { ',' } );
                                 foreach (string unlockPassword in unlockPasswords)
                                 {
                                     FormatConverter.CachedPasswords.Add( unlockPassword );
                                 }
                             }
-                            else if (realarg.StartsWith("-protect:", StringComparison.OrdinalIgnoreCase))
+                            else if (arg.StartsWith("-protect:", StringComparison.OrdinalIgnoreCase))
                             {
                                 // The form is mode[:password]. For example, "-protect:edit:pw"
                                 // gives mode "edit" and password "pw", while "-protect:disable"
                                 // needs no password. A password that contains ':' splits into more
                                 // than two parts, so it is dropped, and the argument is invalid
                                 // unless the mode is disable.
-                                string addPasswordToCacheArg = realarg.Substring("-protect:".Length);
+                                string protectArg = arg.Substring("-protect:".Length);
 
                                 // if there's no protection when there should be, throw an error
-                                if (addPasswordToCacheArg.Split(new Char[] {':'}).Length == 0)
+                                if (protectArg.Split(new Char[] {':'}).Length == 0)
                                     invalidarg = true;
                                 else
                                 {
-                                    protectmode = addPasswordToCacheArg.Split(new Char[] { ':' })[0].ToLowerInvariant();
-                                    if (addPasswordToCacheArg.Split(new Char[] { ':' }).Length == 2)
-                                        protectpassword = addPasswordToCacheArg.Split(new Char[] { ':' })[1];
+                                    protectmode = protectArg.Split(new Char[] { ':' })[0].ToLowerInvariant();
+                                    if (protectArg.Split(new Char[] { ':' }).Length == 2)
+                                        protectpassword = protectArg.Split(new Char[] { ':' })[1];
                                     else
                                     // "-protect" always needs a password unless you're not protecting the file
                                     if (protectmode != "disable")
@@ -252,7 +251,7 @@ namespace SequenceFileExplorer
 
                     }
                     // if the path exists as dir
-                    else if (Directory.Exists(realarg))
+                    else if (Directory.Exists(arg))
                     {
                         // if the directorypath already declared...
                         // if the filepath already declared, also invalid (but no errors if quiet already defined)
@@ -260,11 +259,11 @@ namespace SequenceFileExplorer
                             invalidarg = true;
                         else
                         {
-                            directorypath = realarg;
+                            directorypath = arg;
                         }
                     }
                     // if the path exists as dir but with a trailing character
-                    else if (realarg.Length > 0 && Directory.Exists(realarg.Substring(0, realarg.Length - 1)))
+                    else if (arg.Length > 0 && Directory.Exists(arg.Substring(0, arg.Length - 1)))
                     {
                         // if the directorypath already declared...
                         // if the filepath already declared, also invalid (but no errors if quiet already defined)
@@ -272,16 +271,16 @@ namespace SequenceFileExplorer
                             invalidarg = true;
                         else
                         {
-                            directorypath = realarg.Substring(0, realarg.Length - 1);
+                            directorypath = arg.Substring(0, arg.Length - 1);
                         }
                     }
-                    else if (File.Exists(realarg))
+                    else if (File.Exists(arg))
                     {
                         // if filepath already declared, error. if dir already declared, error. If -recursive already declared, error
                         if ((filepath != string.Empty) || directorypath != string.Empty || recursive)
                             invalidarg = true;
                         else
-                            filepath = realarg;
+                            filepath = arg;
                     }
                     else
                         invalidarg = true;
@@ -294,13 +293,13 @@ namespace SequenceFileExplorer
                 // launch help if -help passed
                 if (help)
                 {
-                    LinkToOnlineHelp Form = new LinkToOnlineHelp(Program.RString("DISPLAY_HELP"));
-                    Form.ShowDialog();
+                    LinkToOnlineHelp helpForm = new LinkToOnlineHelp(Program.RString("DISPLAY_HELP"));
+                    helpForm.ShowDialog();
                 }
                 else if (invalidarg)
                 {
-                    LinkToOnlineHelp Form = new LinkToOnlineHelp(Program.RString("INVALID_ARGUMENTS"));
-                    Form.ShowDialog();
+                    LinkToOnlineHelp helpForm = new LinkToOnlineHelp(Program.RString("INVALID_ARGUMENTS"));
+                    helpForm.ShowDialog();
                 }
                 else
                 {
@@ -353,7 +352,7 @@ namespace SequenceFileExplorer
         {
             object ignore;
             // The symbol doubles as the default, so a missing key returns the key text itself.
-            return SequenceFileExplorer.Program.Engine.GetResourceString("SEQ_FILE_CONVERTER", symbol, symbol, out ignore);
+            return Engine.GetResourceString("SEQ_FILE_CONVERTER", symbol, symbol, out ignore);
         }
         /// <summary>
         /// Opens the help topic for the Sequence File Explorer.
