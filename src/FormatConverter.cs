@@ -88,8 +88,8 @@ namespace SequenceFileExplorer
 				{
 					try
 					{
-						FileInformation seqSeqFile = Program.Engine.GetFileInformation(changeInfo.FilePath);
-						FileWritingFormats seqFileFormat = seqSeqFile.FileWritingFormat;
+						FileInformation fileInformation = Program.Engine.GetFileInformation(changeInfo.FilePath);
+						FileWritingFormats seqFileFormat = fileInformation.FileWritingFormat;
 						FileWritingFormats conversionFormat = ConvertFormatStringToFormat(changeInfo.Format);
 						if (seqFileFormat == FileWritingFormats.FileWritingFormat_Ini ||
 							seqFileFormat == FileWritingFormats.FileWritingFormat_Xml)
@@ -283,8 +283,6 @@ namespace SequenceFileExplorer
 								}
 							}
 
-							modifiedTypesDetected = false;
-							versionNumberDetected = false;
 							(tsSequenceFile as PropertyObjectFile).CheckForModifiedTypes("", "", ConversionOptions.ModifiedTypesOptions, ConversionOptions.VersionToAutoIncrement, out modifiedTypesDetected, out versionNumberDetected);
 							// Files with modified types are not written and go to the excluded
 							// list instead; IncChangeCount precedes WriteFile so the saved file
@@ -334,10 +332,10 @@ namespace SequenceFileExplorer
 
                 if (DisplayPrompts)
 				{
-					string giveInfo = Program.RString("UPDATE_COMPLETE");
-					giveInfo = giveInfo + "\n" + Program.RString("NUMBER_MODIFIED") + " " + changeNum.ToString();
-					giveInfo = giveInfo + "\n" + Program.RString("NUMBER_EXCLUDED") + " " + (excludedNum + excludedFiles.Count).ToString();
-					MessageBox.Show(giveInfo, Program.RString("TITLE"));
+					string summary = Program.RString("UPDATE_COMPLETE");
+					summary = summary + "\n" + Program.RString("NUMBER_MODIFIED") + " " + changeNum.ToString();
+					summary = summary + "\n" + Program.RString("NUMBER_EXCLUDED") + " " + (excludedNum + excludedFiles.Count).ToString();
+					MessageBox.Show(summary, Program.RString("TITLE"));
 				}
 			}
 
