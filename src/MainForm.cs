@@ -96,7 +96,7 @@ namespace SequenceFileExplorer
 			sMainForm = this;
 
 			mChangeList = new List<ChangeListInfo>();
-			mCachedFormats = new Dictionary <string, NationalInstruments.TestStand.Interop.API.FileWritingFormats>();
+			mCachedFormats = new Dictionary <string, FileWritingFormats>();
 			mCachedFormatVersions = new Dictionary<string, string>();
 			mCachedModifiedTimes = new Dictionary<string, string>();
 
@@ -269,10 +269,10 @@ namespace SequenceFileExplorer
 				{} // proceed without stripping off directories if it fails
 			}
 
-			string temp = Program.RString("ENVIRONMENT_LABEL");
+			string environmentText = Program.RString("ENVIRONMENT_LABEL");
 			// The localized label holds %1 where the environment name goes.
-			temp = temp.Replace("%1", envPath);
-			mEnvironmentLabel.Text = temp;
+			environmentText = environmentText.Replace("%1", envPath);
+			mEnvironmentLabel.Text = environmentText;
 		}
 
 		private static string GetCurrentFileFormatVersion()
@@ -377,14 +377,14 @@ namespace SequenceFileExplorer
 			WndPropertyPanel.SelectedRows.Clear( );
 
 			Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
-			bool FoundSequenceFiles = false;
+			bool foundSequenceFiles = false;
 		 	using( new WndPropertyPanel.AutoUpdate( WndPropertyPanel ) )
 			{
-				FoundSequenceFiles = DoSelectAllBelow( WndPropertyPanel.RootObject as SequenceFileExplorerDirectoryData );
+				foundSequenceFiles = DoSelectAllBelow( WndPropertyPanel.RootObject as SequenceFileExplorerDirectoryData );
 			}
 			Cursor.Current = System.Windows.Forms.Cursors.Default;
 
-			if (!FoundSequenceFiles)
+			if (!foundSequenceFiles)
 			{
 				MessageBox.Show(Program.RString("NO_SEQUENCE_FILES"), Program.RString("TITLE"));
 			}
@@ -465,7 +465,7 @@ namespace SequenceFileExplorer
 					{
 						// One file among the selected rows is enough to keep the file rows
 						// highlighted.
-						if (WndPropertyPanel.GetRowData( row ) as SequenceFileExplorerData is SequenceFileExplorerFileData)
+						if (WndPropertyPanel.GetRowData( row ) is SequenceFileExplorerFileData)
 						{
 							containsNonSpecialData = true;
 							break;
@@ -493,7 +493,7 @@ namespace SequenceFileExplorer
 						SequenceFileExplorerData focusedData = WndPropertyPanel.GetRowData( WndPropertyPanel.FocusCellRow ) as SequenceFileExplorerData;
 						foreach (int row in selectedClone)
 						{
-							if (WndPropertyPanel.GetRowData( row ) as SequenceFileExplorerData != focusedData)
+							if (WndPropertyPanel.GetRowData( row ) != focusedData)
 							{
 								WndPropertyPanel.SelectedRows.SetRowHilite( row, false, false );
 							}	
@@ -1302,15 +1302,15 @@ namespace SequenceFileExplorer
 			WndPropertyPanel.SelectedRows.Clear( );
 
 			Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;		
-			bool FoundSequenceFiles = false;
+			bool foundSequenceFiles = false;
 		
 			using( new WndPropertyPanel.AutoUpdate( WndPropertyPanel ) )
 			{
-				FoundSequenceFiles = DoSelectAllBelow( WndPropertyPanel.GetRowData( WndPropertyPanel.FocusCellRow ) as SequenceFileExplorerDirectoryData );
+				foundSequenceFiles = DoSelectAllBelow( WndPropertyPanel.GetRowData( WndPropertyPanel.FocusCellRow ) as SequenceFileExplorerDirectoryData );
 			}
 			Cursor.Current = System.Windows.Forms.Cursors.Default;
 
-			if (!FoundSequenceFiles)
+			if (!foundSequenceFiles)
 			{
 
 				MessageBox.Show(Program.RString("NO_SEQUENCE_FILES"), Program.RString("TITLE"));
