@@ -168,8 +168,8 @@ namespace SequenceFileExplorer
             Expand();
             if (CanExpandAll())
             {
-                int num = GetNumChildren();
-                for (int index = 0; index < num; ++index)
+                int numChildren = GetNumChildren();
+                for (int index = 0; index < numChildren; ++index)
                 {
                     GetChild(index).ExpandAll();
                 }
@@ -226,8 +226,8 @@ namespace SequenceFileExplorer
             // never restored from a saved expanded state.
             if (state.Identifier != string.Empty)
             {
-                int num = GetNumChildren();
-                for (int index = 0; index < num; ++index)
+                int numChildren = GetNumChildren();
+                for (int index = 0; index < numChildren; ++index)
                 {
                     if ((GetChild(index) as SequenceFileExplorerData).GetIdentifier() == state.Identifier)
                         return GetChild(index) as SequenceFileExplorerData;
@@ -261,15 +261,14 @@ namespace SequenceFileExplorer
             List<DirectoryInfo> subDirectories = new List<DirectoryInfo>();
             try
             {
-                string[] strArray = Directory.GetDirectories(directoryInfo.FullName);
-                foreach (string str in strArray)
+                foreach (string subDirectoryPath in Directory.GetDirectories(directoryInfo.FullName))
                 {
                     try
                     {
                         // A subfolder is only kept if its own contents can be listed, so the same
                         // rule decides which subfolders are counted and shown.
-                        Directory.GetDirectories(str);
-                        subDirectories.Add(new DirectoryInfo(str));
+                        Directory.GetDirectories(subDirectoryPath);
+                        subDirectories.Add(new DirectoryInfo(subDirectoryPath));
                     }
                     catch (UnauthorizedAccessException)
                     {
@@ -310,24 +309,23 @@ namespace SequenceFileExplorer
             {
                 // Counts only subfolders whose contents can be listed, matching the list
                 // CreateChildData builds, so child indexes stay aligned.
-                int index = 0;
+                int count = 0;
                 if (this.mNumSubDirectories == -1)
                 {
                     try
                     {
-                        string[] strArray = Directory.GetDirectories(this.mDirectoryInfo.FullName);
-                        foreach (string str in strArray)
+                        foreach (string subDirectoryPath in Directory.GetDirectories(this.mDirectoryInfo.FullName))
                         {
                             try
                             {
-                                Directory.GetDirectories(str);
-                                index++;
+                                Directory.GetDirectories(subDirectoryPath);
+                                count++;
                             }
                             catch (UnauthorizedAccessException) { }
                         }
                     }
                     catch (UnauthorizedAccessException) { }
-                    this.mNumSubDirectories = index;
+                    this.mNumSubDirectories = count;
                 }
                 return this.mNumSubDirectories;
             }
@@ -393,13 +391,12 @@ namespace SequenceFileExplorer
             if (num < NumSubDirectories + NumBrowseUpLines)
             {
                 List<DirectoryInfo> subDirectories = new List<DirectoryInfo>();
-                string[] strArray = Directory.GetDirectories(DirectoryInfo.FullName);
-                foreach (string str in strArray)
+                foreach (string subDirectoryPath in Directory.GetDirectories(DirectoryInfo.FullName))
                 {
                     try
                     {
-                        Directory.GetDirectories(str);
-                        subDirectories.Add(new DirectoryInfo(str));
+                        Directory.GetDirectories(subDirectoryPath);
+                        subDirectories.Add(new DirectoryInfo(subDirectoryPath));
                     }
                     catch (UnauthorizedAccessException)
                     {
