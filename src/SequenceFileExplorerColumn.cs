@@ -134,22 +134,21 @@ namespace SequenceFileExplorer
             {
                 case InputWindowType.TextInputWindow:
                 {
-                    // Name edits use auto replace, unlike the base text window created at line
-                    // 604.
+                    // Name edits use auto replace, unlike the base class's text window.
                     TIWEditorArgs editorArgs = new TIWEditorArgs(true /* auto replace */, false /*precede with deletion*/, false /* All or none*/);
                     return new SequenceFileExplorerTextInputWindow(createStruct, editorArgs);
                 }
                 case InputWindowType.IconTextInputWindow:
                 {
                     TIWEditorArgs editorArgs = new TIWEditorArgs(true /* auto replace */, false /*precede with deletion*/, false /* All or none*/);
-                    // One text element and no button; line 654 differs only by adding a button.
-                    TIWElementArgs elementArgs = new TIWElementArgs((short)1, (short)1 /* text edit element */, (short)0 /* no button */);
+                    // One text element and no button; the case below differs only by adding a button.
+                    TIWElementArgs elementArgs = new TIWElementArgs(1, 1 /* text edit element */, 0 /* no button */);
                     return new SequenceFileExplorerVariableTextInputWindow(createStruct, editorArgs, elementArgs);
                 }
                 case InputWindowType.IconTextButtonInputWindow:
                 {
                     TIWEditorArgs editorArgs = new TIWEditorArgs(true /* auto replace */, false /*precede with deletion*/, false /* All or none*/);
-                    TIWElementArgs elementArgs = new TIWElementArgs((short)1, (short)1 /* text edit element */, (short)1 /* button */);
+                    TIWElementArgs elementArgs = new TIWElementArgs(1, 1 /* text edit element */, 1 /* button */);
                     return new SequenceFileExplorerVariableTextInputWindow(createStruct, editorArgs, elementArgs);
                 }
                 default:
@@ -487,14 +486,14 @@ namespace SequenceFileExplorer
                 // Check for possibly data-destructive format conversions and prompt
                 // user if he/she wants to change the format.
                 FileWritingFormats initialFormatEnum = Program.Engine.GetFileInformation(fileData.FileInfo.FullName).FileWritingFormat;
-                FileWritingFormats protectionFormatEnum = FormatConverter.ConvertFormatStringToFormat(format);
+                FileWritingFormats requestedFormatEnum = FormatConverter.ConvertFormatStringToFormat(format);
 
                 // Going from INI or XML to binary only triggers a warning; the change is still
                 // recorded afterwards.
                 if (initialFormatEnum == FileWritingFormats.FileWritingFormat_Ini ||
                     initialFormatEnum == FileWritingFormats.FileWritingFormat_Xml)
                 {
-                    if (protectionFormatEnum == FileWritingFormats.FileWritingFormat_Binary)
+                    if (requestedFormatEnum == FileWritingFormats.FileWritingFormat_Binary)
                     {
                         MessageBox.Show(Program.RString("TEXT_TO_BINARY_CAUTION"),
                             MiscUtil.RString(Program.Engine, "SEQ_FILE_CONVERTER", "SEQUENCE_FILE_CONVERTER"),
