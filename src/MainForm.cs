@@ -820,7 +820,7 @@ namespace SequenceFileExplorer
 				string[] saSelectedListOfNames;
 				object pList1 = Missing.Value;
 				object pList2 = Missing.Value;
-				int lOptions = (int)( FileDialogOptions.FileDialogOption_PathMustExist + 
+				int lOptions = ( FileDialogOptions.FileDialogOption_PathMustExist + 
 									  FileDialogOptions.FileDialogOption_LongFilenames +
 									  FileDialogOptions.FileDialogOption_ForceDirectory +
 									  FileDialogOptions.FileDialogOption_ValidateStringNames );
