@@ -166,8 +166,8 @@ namespace SequenceFileExplorer
                             if (String.Equals(arg, "-recursive", StringComparison.OrdinalIgnoreCase))
                             {
                                 // -recursive is rejected if repeated or if it follows a file path.
-                                // A file path after -recursive is rejected where the path is read, so the
-                                // order of the two does not matter.
+                                // A file path after -recursive is rejected where the path is read,
+                                // so the order of the two does not matter.
                                 if (recursive || filepath != string.Empty)
                                     invalidarg = true;
                                 else
